@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class LogChildCount : MonoBehaviour
+{
+	
+	// Update is called once per frame
+	void Update ()
+	{
+		Debug.Log(transform.childCount);
+	}
+}

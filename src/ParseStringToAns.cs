@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public class ParseStringToAns : MonoBehaviour
+{
+	public float ParseStringToFloat(string mathOppString)
+	{
+		// Use System.Convert to parse value  
+		return System.Convert.ToInt32(new System.Data.DataTable().Compute(mathOppString, null));
+	}
+}
