@@ -198,10 +198,11 @@ public class LoadLevelMenuItemControl : MonoBehaviour, IValidate
     public void DoActionExpandingOrHiding()
     {
         // ShowHistory and ShowLevels read levelStats, so nothing can be sent before DoLookSetup
-        // has set it.
+        // has set it. A hidden entry keeps its rows hidden: SetShowHideThis passes its state on
+        // when the entry is shown.
         if(levelStats == null) { return; }
-        OnSetShowHistory?.Invoke(ShowHistory);
-        OnSetShowLevels?.Invoke(ShowLevels);
+        OnSetShowHistory?.Invoke(ShowHistory && gameObject.activeSelf);
+        OnSetShowLevels?.Invoke(ShowLevels && gameObject.activeSelf);
         SetExpandedImageAndButton();
     }
     /// <summary>

@@ -87,6 +87,27 @@ namespace Tests
         }
 
         [Fact]
+        public void AFailedQuizOpensAtTheNextStartButItsRowsStayHiddenUnderItsClosedTest()
+        {
+            Play first = new Play();
+            first.Open("q1");
+            for (int page = 0; page < 2; page++)
+            {
+                PlayTests.FailByAttempts(first);
+                first.Do("click InputC");
+                PlayTests.FailByAttempts(first);
+                first.Frames(5);
+            }
+            Assert.False(first.Level.HasPassed || first.Level.IsStillRunning);
+            using Play play = new Play(null, first.Data);
+            Assert.Equal(new[] { T1 + "NotAttempted}] [Expand#1 {ExpandHide}]", "[Multiplication Test {NotAttempted}] [Expand#2 {ExpandHide}]" }, Rows(play, "panel"));
+            string[] rows = Rows(play, "Expand#1");
+            Assert.Equal("[Addition Quiz {WrongAnswer}] [Expand#2 {ExpandShowAll}]", rows[1]);
+            Assert.EndsWith("Addition Quiz Failed!", rows[2]);
+            Assert.StartsWith("[Addition Exercise", rows[3]);
+        }
+
+        [Fact]
         public void ShowAllHistoryExpandsEveryLevelAndCollapsesThemAgain()
         {
             using Play play = new Play();

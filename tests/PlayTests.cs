@@ -12,7 +12,7 @@ namespace Tests
             return play.Scene.ISet.panels.Question.GetComponentsInChildren<QuestionSinglePanelControl>()[index];
         }
 
-        static void FailByAttempts(Play play)
+        internal static void FailByAttempts(Play play)
         {
             for (int wrong = 91; wrong <= 93; wrong++)
             {
