@@ -177,7 +177,8 @@ public class PlayHistory
 			{
 				passedLevels[playHistories[i].levelID] = new LevelStats(LevelAttempt.NotAttempted);
 			}
-			lessonIDHistory[playHistories[i].levelID].Add(playHistories[i]);
+			if (!lessonIDHistory[playHistories[i].levelID].Contains(playHistories[i]))
+				lessonIDHistory[playHistories[i].levelID].Add(playHistories[i]);
 		}
 
 		//rewrite the current LevelAttempt in passedLevels data
@@ -205,7 +206,8 @@ public class PlayHistory
             }
 
 			SortPlayHistoryForLevel(levelID);
-			MenuControllers[levelID].UpdateLevelPanelDsplyWithNewHistory();
+			if (MenuControllers.TryGetValue(levelID, out LoadLevelMenuItemControl menu) && menu != null)
+				menu.UpdateLevelPanelDsplyWithNewHistory();
 		}
 	}
 

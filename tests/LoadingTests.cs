@@ -131,5 +131,18 @@ namespace Tests
             Assert.Equal(new[] { "t1", "q1", "e1", "t2", "q2", "e2" }, play.GM.Levels.Select(l => l.LessonID));
             Assert.Empty(play.Errors);
         }
+
+        [Fact]
+        public void ReloadKeepsEachSavedPlayOnce()
+        {
+            using Play play = new Play();
+            PanelTests.Finish(play, "e1", true);
+            PanelTests.Rows(play, "panel");
+            play.Do("click ReloadExcelsButton");
+            play.Frames(5);
+            Assert.Single(PanelTests.Rows(play, "ShowAllHistoryButton"), row => row.StartsWith("4/4 correct"));
+            PanelTests.Finish(play, "e1", true);
+            Assert.Equal(2, PlayerPrefManager.PlayHistory.Split("levelID").Length - 1);
+        }
     }
 }

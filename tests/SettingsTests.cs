@@ -42,6 +42,22 @@ namespace Tests
         }
 
         [Fact]
+        public void SavedPlaysOfALevelTheSheetNoLongerHasAreKeptAndTheOthersShow()
+        {
+            Play first = new Play();
+            PanelTests.Finish(first, "t1", false);
+            PanelTests.Finish(first, "e1", true);
+            PlayerPrefManager.PlayHistory = PlayerPrefManager.PlayHistory.Replace("\"e1\"", "\"gone\"");
+            using Play play = new Play(null, first.Data);
+            string[] rows = PanelTests.Rows(play, "panel");
+            Assert.Equal("[Addition and Subtraction Test {WrongAnswer}] [Expand#1 {ExpandShowAll}]", rows[0]);
+            Assert.StartsWith("0/8 correct", rows[1]);
+            PanelTests.Finish(play, "e1", true);
+            Assert.Contains("\"gone\"", PlayerPrefManager.PlayHistory);
+            Assert.Empty(play.Errors);
+        }
+
+        [Fact]
         public void InstructionsSettingHidesTheBarOnTheQuestionPanelAndTheTopBarButtonTogglesIt()
         {
             using Play play = new Play();
