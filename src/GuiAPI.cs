@@ -495,6 +495,7 @@ public class GuiAPI : SingletonSimple<GuiAPI>
     public void LanguageButtonAction()
     {
         SingletonPersistant<Translate>.Instance.GoToNextLanguage();
+        iSet.panels.settingMenuItems.LanguageDropdown.DropdownValue = (int)Translate.ActiveLanguage;
     }
 
     public void InstructionsButtonAction()

@@ -33,6 +33,19 @@ namespace Tests
             Assert.Contains(SpanishMenu, again.Show());
         }
 
+        [Fact]
+        public void LanguageButtonMovesTheSettingsDropdownToTheActiveLanguage()
+        {
+            using Play play = new Play();
+            play.Do("click LanguageButton");
+            play.Do("click MenuButton");
+            play.Do("click Configuración");
+            Assert.Contains("Idioma [Español v]", play.Show());
+            play.Do("pick Language 0");
+            play.Frames(1);
+            Assert.Contains("Language [English v]", play.Show());
+        }
+
         static string Cache(int languages, string english)
         {
             return "{\"Cached\":[{\"_tag\":\"#mainmenu\",\"_english\":\"" + english + "\",\"_spanish\":\"Menú viejo\"},"
