@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 
 /// <summary>
@@ -45,11 +46,11 @@ public class EquivalentUnits : MonoBehaviour
 			baseUnit = AddUnit(comparision.Unit1Name, "1", "1");
 		}
 		BaseUnit parent = containedUnits[comparision.Unit1Name];
-		float parentCount = float.Parse(comparision.Unit1Val);
-		float unitCount = float.Parse(comparision.Unit2Val);
+		float parentCount = float.Parse(comparision.Unit1Val, CultureInfo.InvariantCulture);
+		float unitCount = float.Parse(comparision.Unit2Val, CultureInfo.InvariantCulture);
 		BaseUnit unit = AddUnit(comparision.Unit2Name,
-			(parentCount * parent.ValueOfBaseUnitNumerator).ToString(),
-			(unitCount * parent.ValueOfBaseUnitDenominator).ToString());
+			(parentCount * parent.ValueOfBaseUnitNumerator).ToString(CultureInfo.InvariantCulture),
+			(unitCount * parent.ValueOfBaseUnitDenominator).ToString(CultureInfo.InvariantCulture));
 		float unitsPerParent = unitCount / parentCount;
 		ConvertUnits[parent][unit] = unitsPerParent;
 		ConvertUnits[unit][parent] = 1 / unitsPerParent;
@@ -72,7 +73,8 @@ public class EquivalentUnits : MonoBehaviour
 		{
 			float f1 = float.NaN;
 			float f2 = float.NaN;
-			return float.TryParse(v1.Trim(), out f1) & float.TryParse(v2.Trim(), out f2);
+			return float.TryParse(v1.Trim(), NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out f1)
+				& float.TryParse(v2.Trim(), NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out f2);
 		}
 		
 		public UnitComparision(string singleDefiniton)
@@ -187,7 +189,7 @@ public class EquivalentUnits : MonoBehaviour
 		{
 			get
 			{
-				return float.Parse(Unit1Val) < float.Parse(Unit2Val); //Units
+				return float.Parse(Unit1Val, CultureInfo.InvariantCulture) < float.Parse(Unit2Val, CultureInfo.InvariantCulture); //Units
 			}
 		}
 	}

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Text.RegularExpressions;
 using XlsxParser.DataTable;
 using System;
+using System.Globalization;
 
 [System.Serializable]
   // Maping spreadsheet's column header to LevelData variable name
@@ -271,19 +272,19 @@ public class LevelData : IValidate
             {
                 listString = Regex.Replace(ListAStr, "[^0-9,.]", "");// remove invalid text and imperceptable chars
                 listString = Regex.Replace(listString, ",+", ",");// replace multiple commas with single comma
-                ListA = new List<double>(Array.ConvertAll(listString.Split(','), double.Parse));
+                ListA = new List<double>(Array.ConvertAll(listString.Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries), v => double.Parse(v, CultureInfo.InvariantCulture)));
             }
             if (ListBStr != "")
             {
                 listString = Regex.Replace(ListBStr, "[^0-9,.]", "");// remove invalid text and imperceptable chars
                 listString = Regex.Replace(listString, ",+", ",");// replace multiple commas with single comma
-                ListB = new List<double>(Array.ConvertAll(listString.Split(','), double.Parse));
+                ListB = new List<double>(Array.ConvertAll(listString.Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries), v => double.Parse(v, CultureInfo.InvariantCulture)));
             }
             if (ListEStr != "")
             {
                 listString = Regex.Replace(ListEStr, "[^0-9,.]", "");// remove invalid text and imperceptable chars
                 listString = Regex.Replace(listString, ",+", ",");// replace multiple commas with single comma
-                ListE = new List<double>(Array.ConvertAll(listString.Split(','), double.Parse));
+                ListE = new List<double>(Array.ConvertAll(listString.Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries), v => double.Parse(v, CultureInfo.InvariantCulture)));
             }
         }
 

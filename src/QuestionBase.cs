@@ -490,6 +490,15 @@ public abstract class QuestionBase : MonoBehaviour, IValidate {
         this.StopAllCoroutines();
     }
 
+    /// <summary>
+    /// A question paused when its coroutines were killed waits out its pause again.
+    /// </summary>
+    protected void OnEnable() {
+        if (QuestionIsPaused) {
+            StartCoroutine(ActivateQuestionAgainDelayed());
+        }
+    }
+
     #region IValidate:
     public bool Validate {
         get {

@@ -50,8 +50,9 @@ public class ScoringDial : MonoBehaviour
         MidColor = Mid;
         HighColor = High;
 
-        // A positive numerator over zero gives infinity, which clamps to 1.
+        // A positive numerator over zero gives infinity, which clamps to 1; zero over zero scores 0.
         float score = Mathf.Clamp(ValNumerator / (float)ValDenominator, 0f, 1f);
+        if (float.IsNaN(score)) score = 0f;
 
         SetShowHide(true);
         // Whole numerators print bare, as "7/10"; others get two decimals, as "7.50/10".

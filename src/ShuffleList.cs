@@ -6,10 +6,10 @@ public static class ShuffleList {
         RNGCryptoServiceProvider provider = new RNGCryptoServiceProvider();
         int n = list.Count;
         while (n > 1) {
-            byte[] box = new byte[1];
+            byte[] box = new byte[sizeof(uint)];
             do provider.GetBytes(box);
-            while (!(box[0] < n * (System.Byte.MaxValue / n)));
-            int k = (box[0] % n);
+            while (!(System.BitConverter.ToUInt32(box, 0) < n * (System.UInt32.MaxValue / n)));
+            int k = (int)(System.BitConverter.ToUInt32(box, 0) % n);
             n--;
             T value = list[k];
             list[k] = list[n];

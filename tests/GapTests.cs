@@ -122,6 +122,8 @@ namespace Tests
             Assert.All(units, u => Assert.True(u.Indivisible));
             Assert.All(units, u => Assert.Same(length, UnitTypeRefrence.GetUnitEquivalent(u.NameTag)));
             Assert.Null(UnitTypeRefrence.GetUnitEquivalent("furlong"));
+            Play.OnCommaDecimalDevice(() => length.DefineUnit("2.54:centimeter=1:inch"));
+            Assert.Equal(2.54f / 100, length.GetComponents<BaseUnit>().Last().Value);
             Assert.Throws<ArgumentException>(() => length.DefineUnit("1:meter 100:centimeter"));
             Assert.Throws<ArgumentException>(() => length.DefineUnit("one:meter=100:centimeter"));
         }

@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Threading.Tasks;
 using Xunit;
 using static ProblemDistribution;
 
@@ -55,6 +56,11 @@ namespace Tests
             ActiveLevel forAll = Level(play, "1,2", "3,4", l => { l.problemDistribution = EvenAForAllB; l.signRandomizeList = RandomizeLists.AB; l.orderRandomizeList = RandomizeLists.AB; });
             Assert.Equal(new[] { (1.0, 3.0), (1, 4), (2, 3), (2, 4) }, forAll.questions.Select(q => (Math.Abs(q.A), Math.Abs(q.B))).OrderBy(p => p));
             Assert.All(pair.questions.Concat(forAll.questions), q => Assert.Equal(q.A + q.B, q.C));
+            double[] many = Enumerable.Range(1, 300).Select(v => (double)v).ToArray();
+            ActiveLevel longLists = null;
+            Assert.True(Task.Run(() => longLists = Level(play, string.Join(",", many), string.Join(",", many), l => l.orderRandomizeList = RandomizeLists.A)).Wait(30000));
+            Assert.Equal(many, longLists.questions.Select(q => q.A).OrderBy(v => v));
+            Assert.NotEqual(many, longLists.questions.Select(q => q.A));
         }
 
         [Fact]

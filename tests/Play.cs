@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -61,6 +62,14 @@ namespace Tests
             GM.LoadLevelByLessonID(lessonID);
             GM.gui.ShowQuestionPanel();
             Frames(3);
+        }
+
+        /// <summary>Runs the action as on a device whose culture writes decimals with a comma.</summary>
+        public static void OnCommaDecimalDevice(Action action)
+        {
+            CultureInfo culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+            try { action(); } finally { CultureInfo.CurrentCulture = culture; }
         }
 
         static void ResetGameStatics()

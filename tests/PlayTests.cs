@@ -33,6 +33,9 @@ namespace Tests
             play.Do("type 9");
             Assert.Contains("1 + 5 = 9\n2 + 6 = <>", play.Show());
             Assert.True(play.Level.questionsOnScreen[0].QuestionIsPaused);
+            GameObject holder = play.Scene.ISet.questionTypes.QuestionHolder;
+            holder.SetActive(false);   // hidden and shown again during its pause
+            holder.SetActive(true);
             Assert.Equal(Color.Lerp(colors.midAnswerColor, colors.wrongAnswerColor, 1 / 3f), Panel(play, 0).AnsTxtC.color);
             play.Frames(4);
             Assert.Contains("1 + 5 = <9|>", play.Show());
@@ -86,6 +89,9 @@ namespace Tests
             string screen = play.Show();
             Assert.StartsWith("== Exercise: Addition Exercise Failed!\n== 0/4 = 0", screen);
             Assert.Contains("[NextLevelButton {RefreshLevel}] (0/4 correct, 0 %)", screen);
+            play.Scene.ISet.topBar.dials.PercentageDial.DisplayNewValues(Color.red, Color.yellow, Color.green, 0, 0, " correct");
+            play.Frames(3);
+            Assert.Contains("(0/0 correct, 0 %)", play.Show());
             Assert.Empty(play.Errors);
             play.Do("click NextLevelButton");
             play.Frames(3);

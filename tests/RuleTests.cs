@@ -54,6 +54,10 @@ namespace Tests
             Assert.Equal(new[] { 1, 2, 3.5 }, ld.ListA);
             Assert.Equal(new double[] { 4, 5 }, ld.ListB);
             Assert.Empty(ld.ListE);
+            LevelData dotted = new LevelData { LessonID = "x2", ListAStr = ",1.5,2,", ListBStr = "0.25," };
+            Play.OnCommaDecimalDevice(dotted.Convert_ABE_StrListsToFloats);
+            Assert.Equal(new[] { 1.5, 2 }, dotted.ListA);
+            Assert.Equal(new[] { 0.25 }, dotted.ListB);
             ld.ListEStr = "1..2";
             Assert.Throws<FormatException>(() => ld.Convert_ABE_StrListsToFloats());
             Assert.Equal(new[] { LogType.Error, LogType.Warning, LogType.Warning, LogType.Warning }, log.Select(l => l.type));

@@ -139,6 +139,8 @@ namespace Tests
             using Play play = new Play();
             play.Do("click MenuButton");
             Assert.StartsWith("== Main Menu\n", play.Show());
+            Color blue = new Color(52 / 255f, 102 / 255f, 170 / 255f);
+            Assert.Equal(blue, play.Scene.ISet.panels.mainMenuButtons.QuitButton.GetComponent<Image>().color);
             play.Do("click MenuButton");
             Assert.StartsWith("== Load Level\n", play.Show());
             play.Open("e1");
@@ -147,6 +149,7 @@ namespace Tests
             Assert.StartsWith("== Exercise: Addition Exercise\n", play.Show());
             Menu(play, "Settings");
             Assert.Contains("\n[Instructions: shown]\n", play.Show());
+            Assert.Equal(blue, play.Scene.ISet.panels.settingMenuItems.LanguageDropdown.SelectedDropDownBGImage.color);
             Menu(play, "Load Level");
             Assert.Contains("\n[Addition and Subtraction Test {NotAttempted}]", play.Show());
             Menu(play, "Debug Console");

@@ -67,8 +67,8 @@ namespace prilaTec
         [Header("All Panels Settings")]
         public Vector2 MenuButtonSize = new Vector2(900, 80);
         public Vector2 MenuButtonSpacing = new Vector2(30, 15);
-        public Color defaultButtonColor = new Color(52, 102, 170);
-        public Color dropDownBackgroundColor = new Color(52, 102, 170);
+        public Color defaultButtonColor = new Color(52 / 255f, 102 / 255f, 170 / 255f);
+        public Color dropDownBackgroundColor = new Color(52 / 255f, 102 / 255f, 170 / 255f);
         public int MinChildrenMoreThanOneColumn = 5;
         public int MaxColumnsPerGrid = 3;
         #endregion
