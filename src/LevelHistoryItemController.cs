@@ -78,4 +78,9 @@ public class LevelHistoryItemController : MonoBehaviour
         Translate.OnFontChangedNotify -= SetFont;
         Destroy(gameObject);
     }
+
+    private void OnDestroy()
+    {
+        Translate.OnFontChangedNotify -= SetFont;
+    }
 }

@@ -61,13 +61,14 @@ public class LoadLevelMenuItemControl : MonoBehaviour, IValidate
         {
             bool validLevelText = LevelText != null;
             bool validLoadLevelButton = LoadLevelButton != null;
+            bool validExpandButton = ExpandButton != null;
             bool validBlankFillImg = BlankFillImg != null;
             bool validButtonBGColor = ButtonBGColor != null;
             bool validPlayedIcon = PlayedIcon != null;
             bool validExpandedIcon = ExpandedIcon != null;
 
 
-            return validLevelText && validLoadLevelButton && validBlankFillImg && validButtonBGColor && validPlayedIcon && validExpandedIcon;
+            return validLevelText && validLoadLevelButton && validExpandButton && validBlankFillImg && validButtonBGColor && validPlayedIcon && validExpandedIcon;
         }
     }
     public string ValidationStatusMessage

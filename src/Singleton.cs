@@ -12,11 +12,11 @@ public abstract class Singleton : MonoBehaviour {
 
     /// <summary> Zero out nonuniform scale because nonuniform scale is scary stuff. </summary>
     protected static void ZeroOutTransform(Transform t) {
-        // Position is set in world space and rotation to identity. Local scale is set to zero on
+        // Position is set in world space and rotation to identity. Local scale is set to one on
         // all axes.
         t.position = Vector3.zero;
         t.rotation = Quaternion.identity;
-        t.localScale = Vector3.zero;
+        t.localScale = Vector3.one;
     }
 }
 

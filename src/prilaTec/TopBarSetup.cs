@@ -45,6 +45,7 @@ namespace prilaTec
                 bool nextLevelButtonWorking = NextLevelButton != null;
                 bool showAllHistoryButtonWorking = ShowAllHistoryButton != null;
                 bool deletePlayHistoryButtonWorking = DeletePlayHistoryButton != null;
+                bool instructionsButtonWorking = InstructionsButton != null;
 
                 return menuButton &
                         unansweredButtonWorking &
@@ -54,7 +55,8 @@ namespace prilaTec
                         previousQuesitonsButtonWorking &
                         nextLevelButtonWorking &
                         showAllHistoryButtonWorking &
-                        deletePlayHistoryButtonWorking;
+                        deletePlayHistoryButtonWorking &
+                        instructionsButtonWorking;
             }
         }
 
