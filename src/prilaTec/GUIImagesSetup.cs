@@ -27,9 +27,9 @@ namespace prilaTec
 
         #region Properties
         protected override bool AllRefrencesWorkingTest { get {
-                bool modelSetupWork = CorrectAnswerImage != null;
-                bool fontsWork = WrongAnswerImage != null;
-                bool backgroundCameraWork = NotAttemptedImage != null;
+                bool correctAnswer = CorrectAnswerImage != null;
+                bool wrongAnswer = WrongAnswerImage != null;
+                bool notAttempted = NotAttemptedImage != null;
                 bool ins = ExpandShowAllImage != null;
                 bool his = ExpandShowHistoryImage != null;
                 bool lev = ExpandShowLevelsImage != null;
@@ -39,7 +39,7 @@ namespace prilaTec
                 bool refresh = RefreshLevelImage != null;
                 bool quesFLip = QuestionMarkFlippedImage != null;
                 bool ques = QuestionMarkImage != null;
-                return modelSetupWork && fontsWork && backgroundCameraWork && 
+                return correctAnswer && wrongAnswer && notAttempted && 
                     ins && his && lev && exp && expp && next && refresh && quesFLip && ques; 
             }
         }

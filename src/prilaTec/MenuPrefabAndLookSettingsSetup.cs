@@ -20,8 +20,8 @@ namespace prilaTec
         protected override bool AllRefrencesWorkingTest { get {
                 bool menuButtonWork = BlankMenuButtonPrefab != null;
                 bool levelsButtonWork = BlankLevelsMenuButtonPrefab != null;
-                bool movesTextWorks = BlankLevelsPlayHistoryPrefab != null;
-                return menuButtonWork && levelsButtonWork && movesTextWorks;
+                bool playHistoryWork = BlankLevelsPlayHistoryPrefab != null;
+                return menuButtonWork && levelsButtonWork && playHistoryWork;
             }
         }
 

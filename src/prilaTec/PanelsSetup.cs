@@ -37,7 +37,7 @@ namespace prilaTec
         #region Properties
         protected override bool AllRefrencesWorkingTest { get {
                 bool questionGrid = Question != null;
-                bool graphPaperGrid = MainMenu != null;
+                bool mainMenuGrid = MainMenu != null;
                 bool levelGrid = Level != null;
                 bool paperGrid = GraphPaper != null;
                 bool consoleGrid = Console != null;
@@ -50,7 +50,7 @@ namespace prilaTec
                 bool settingsMenuTest = settingMenuItems.Validate;
                 bool mainMenuTest = mainMenuButtons.Validate;
                 bool menuStyleTest = prefabsAndLook.Validate;
-                return questionGrid && graphPaperGrid && levelGrid && paperGrid && consoleGrid && settingsGrid && 
+                return questionGrid && mainMenuGrid && levelGrid && paperGrid && consoleGrid && settingsGrid && 
                     questionPanelScrollTest && menuPanelScrollTest && LevelPanelScrollTest && SettingsPanelScrollTest &&
                     settingsMenuTest && mainMenuTest && menuStyleTest;
             }
