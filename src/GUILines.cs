@@ -8,7 +8,7 @@ public class GUILines : MonoBehaviour
     public bool isLabel;
     public bool isMajor;
 
-    GraphManager gg;
+    GraphManager graphManager;
 
     Vector3 initialScale;
 
@@ -29,11 +29,11 @@ public class GUILines : MonoBehaviour
         Pos = T.position;
     }
 
-    public void SetupAsMajor(GraphManager gg)
+    public void SetupAsMajor(GraphManager graphManager)
     {
         T = transform;
         mesh = GetComponent<MeshRenderer>();
-        this.gg = gg;
+        this.graphManager = graphManager;
         isMajor = true;
         isSubDiv = false;
         isLabel = false;
@@ -41,10 +41,10 @@ public class GUILines : MonoBehaviour
         subedToColorChange = true;
     }
 
-    public void Setup(GraphManager gg, bool isY, bool isSubDiv, bool isLabel)
+    public void Setup(GraphManager graphManager, bool isY, bool isSubDiv, bool isLabel)
     {
         T = transform;
-        this.gg = gg;
+        this.graphManager = graphManager;
         isMajor = false;
         this.isY = isY;
         this.isSubDiv = isSubDiv;
@@ -101,11 +101,11 @@ public class GUILines : MonoBehaviour
         {
             if (isY)
             {
-                gg.OnColorChangeAxisX += SetColor;
+                graphManager.OnColorChangeAxisX += SetColor;
             }
             else
             {
-                gg.OnColorChangeAxisY += SetColor;
+                graphManager.OnColorChangeAxisY += SetColor;
             }
             subedToColorChange = true;
         }
@@ -116,11 +116,11 @@ public class GUILines : MonoBehaviour
         {
             if (isY)
             {
-                gg.OnColorChangeAxisX -= SetColor;
+                graphManager.OnColorChangeAxisX -= SetColor;
             }
             else
             {
-                gg.OnColorChangeAxisY -= SetColor;
+                graphManager.OnColorChangeAxisY -= SetColor;
             }
             subedToColorChange = false;
         }
@@ -128,27 +128,27 @@ public class GUILines : MonoBehaviour
 
     void SubscribeToScaleChange()
     {
-        if (subedToScaleChange || gg == null)
+        if (subedToScaleChange || graphManager == null)
         {
             return;
         }
 
-        gg.OnSet3DScale += Set3DScale;
+        graphManager.OnSet3DScale += Set3DScale;
         if (isLabel)
         {
-            gg.OnSet2DScaleText += Set2DScale;
+            graphManager.OnSet2DScaleText += Set2DScale;
         }
         else if (isSubDiv)
         {
-            gg.OnSet2DScaleSubDiv += Set2DScale;
+            graphManager.OnSet2DScaleSubDiv += Set2DScale;
         }
         else if (isMajor)
         {
-            gg.OnSet2DScaleMajor += Set2DScale;
+            graphManager.OnSet2DScaleMajor += Set2DScale;
         }
         else
         {
-            gg.OnSet2DScaleDiv += Set2DScale;
+            graphManager.OnSet2DScaleDiv += Set2DScale;
         }
 
         subedToScaleChange = true;
@@ -156,27 +156,27 @@ public class GUILines : MonoBehaviour
     }
     void UnSubscribeToScaleChange()
     {
-        if (!subedToScaleChange || gg == null)
+        if (!subedToScaleChange || graphManager == null)
         {
             return;
         }
 
-        gg.OnSet3DScale -= Set3DScale;
+        graphManager.OnSet3DScale -= Set3DScale;
         if (isLabel)
         {
-            gg.OnSet2DScaleText -= Set2DScale;
+            graphManager.OnSet2DScaleText -= Set2DScale;
         }
         else if (isSubDiv)
         {
-            gg.OnSet2DScaleSubDiv -= Set2DScale;
+            graphManager.OnSet2DScaleSubDiv -= Set2DScale;
         }
         else if (isMajor)
         {
-            gg.OnSet2DScaleMajor -= Set2DScale;
+            graphManager.OnSet2DScaleMajor -= Set2DScale;
         }
         else
         {
-            gg.OnSet2DScaleDiv -= Set2DScale;
+            graphManager.OnSet2DScaleDiv -= Set2DScale;
         }
         subedToScaleChange = false;
 
@@ -193,7 +193,7 @@ public class GUILines : MonoBehaviour
         Pos = newPosition;
         T.position = newPosition;
 
-        if (gg.DrawMode == GraphManager.GridDrawMode.ThreeD)
+        if (graphManager.DrawMode == GraphManager.GridDrawMode.ThreeD)
         {
             Set3DScale();
         }
@@ -201,7 +201,7 @@ public class GUILines : MonoBehaviour
 
     public void Set3DScale()
     {
-        dist = gg.Plane.GetDistanceToPoint(Pos);
+        dist = graphManager.Plane.GetDistanceToPoint(Pos);
         T.localScale = initialScale * dist * objectScale;
     }
     public void Set2DScale(Vector3 localScale)

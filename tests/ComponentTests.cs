@@ -146,42 +146,42 @@ namespace Tests
         public void GraphLinesFollowTheirManagersColourAndScaleEvents()
         {
             Host.UnloadAll();
-            GraphManager gg = new GameObject("graph").AddComponent<GraphManager>();
+            GraphManager graphManager = new GameObject("graph").AddComponent<GraphManager>();
             GUILines yLabel = Line("y", true), xLabel = Line("x", true), major = Line("m", false), div = Line("d", false), sub = Line("s", false);
-            yLabel.Setup(gg, true, false, true);
-            xLabel.Setup(gg, false, false, true);
-            major.SetupAsMajor(gg);
-            div.Setup(gg, false, false, false);
-            sub.Setup(gg, false, true, false);
+            yLabel.Setup(graphManager, true, false, true);
+            xLabel.Setup(graphManager, false, false, true);
+            major.SetupAsMajor(graphManager);
+            div.Setup(graphManager, false, false, false);
+            sub.Setup(graphManager, false, true, false);
             Host.RunFrame(0.1f);
             GUILines[] lines = { yLabel, xLabel, major, div, sub };
 
-            gg.SetColorAxisX(Color.red); // Y labels follow the X axis colour
-            gg.SetColorAxisY(Color.blue);
+            graphManager.SetColorAxisX(Color.red); // Y labels follow the X axis colour
+            graphManager.SetColorAxisY(Color.blue);
             Assert.Equal(new[] { Color.red, Color.blue }, new[] { yLabel.Text.color, xLabel.Text.color });
             div.SetColor(Color.green);
             Assert.Equal(Color.green, div.GetComponent<MeshRenderer>().material.color);
 
-            gg.DrawMode = GraphManager.GridDrawMode.ThreeD;
+            graphManager.DrawMode = GraphManager.GridDrawMode.ThreeD;
             div.Move(new Vector3(1, 2, 4));
             Assert.Equal(Vector3.one * 4, div.transform.localScale);
-            gg.Plane = new Plane(Vector3.forward, new Vector3(0, 0, 3));
-            gg.Set3DScale();
+            graphManager.Plane = new Plane(Vector3.forward, new Vector3(0, 0, 3));
+            graphManager.Set3DScale();
             Assert.Equal(Vector3.one, div.transform.localScale);
 
             Vector3 t = Vector3.one * 2, m = Vector3.one * 3, d = Vector3.one * 5, s = Vector3.one * 7;
-            gg.Set2DScaleText(t);
-            gg.Set2DScaleMajor(m);
-            gg.Set2DScaleDiv(d);
-            gg.Set2DScaleSubDiv(s);
+            graphManager.Set2DScaleText(t);
+            graphManager.Set2DScaleMajor(m);
+            graphManager.Set2DScaleDiv(d);
+            graphManager.Set2DScaleSubDiv(s);
             Assert.Equal(new[] { t, t, m, d, s }, lines.Select(l => l.T.localScale));
 
             yLabel.DoDestroy();
             div.DoDestroy();
             Host.RunFrame(0.1f);
-            gg.SetColorAxisX(Color.black);
-            gg.Set2DScaleText(Vector3.one);
-            gg.Set2DScaleDiv(Vector3.one);
+            graphManager.SetColorAxisX(Color.black);
+            graphManager.Set2DScaleText(Vector3.one);
+            graphManager.Set2DScaleDiv(Vector3.one);
             Assert.Equal(Color.red, yLabel.Text.color);
             Assert.Equal(new[] { t, Vector3.one, m, d, s }, lines.Select(l => l.T.localScale));
         }
