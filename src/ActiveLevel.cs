@@ -656,9 +656,8 @@ public class ActiveLevel
 
     void IfNeededSwapListAAndListB(LevelData inputLevelData) {
         if (ProblemEnums.PDIsBForAllAVarient(inputLevelData.problemDistribution)) {
-            List<double> tempA = new List<double>(inputLevelData.ListB.ToArray());
             leveldata.ListB = new List<double>(inputLevelData.ListA.ToArray());
-            leveldata.ListA = new List<double>(tempA.ToArray());
+            leveldata.ListA = new List<double>(inputLevelData.ListB.ToArray());
         }
     }
 
@@ -728,21 +727,17 @@ public class ActiveLevel
         double valA, valB;
 
         foreach (double a in _ListA) {
-            double floatA = a;
-
             foreach (double b in _ListB) {
-                double floatB = b;
-
                 if (isBForAllAVarient & randSignB || !isBForAllAVarient & randSignA) {
-                    valA = RandNegate(floatA);
+                    valA = RandNegate(a);
                 } else {
-                    valA = floatA;
+                    valA = a;
                 }
 
                 if (isBForAllAVarient & randSignA || !isBForAllAVarient & randSignB) {
-                    valB = RandNegate(floatB);
+                    valB = RandNegate(b);
                 } else {
-                    valB = floatB;
+                    valB = b;
                 }
 
                 tempProbList.Add(new ProbAB(valA, valB));
@@ -795,21 +790,17 @@ public class ActiveLevel
         double valA, valB;
 
         foreach (double a in _ListA) {
-            double floatA = a;
-
             foreach (double b in _ListB) {
-                double floatB = b;
-
                 if (isBForAllAVarient & randSignB || !isBForAllAVarient & randSignA) {
-                    valA = RandNegate(floatA);
+                    valA = RandNegate(a);
                 } else {
-                    valA = floatA;
+                    valA = a;
                 }
 
                 if (isBForAllAVarient & randSignA || !isBForAllAVarient & randSignB) {
-                    valB = RandNegate(floatB);
+                    valB = RandNegate(b);
                 } else {
-                    valB = floatB;
+                    valB = b;
                 }
 
                 _generatedABProblems.Add(new ProbAB(valA, valB));

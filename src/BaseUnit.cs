@@ -25,10 +25,8 @@ public class BaseUnit : MonoBehaviour
 			NameTag = nameTag ?? throw new System.ArgumentNullException(nameof(nameTag));
 			ThisEquivalentUnits = eu ?? throw new System.ArgumentNullException(nameof(eu));
 			Dimension = Mathf.Clamp(dimension, 0, int.MaxValue); // no need to be negative
-			float vNumFlt = float.Parse(valueOfBaseUnitNumerator, System.Globalization.CultureInfo.InvariantCulture);
-			float vDniFlt = float.Parse(valueOfBaseUnitDenominator, System.Globalization.CultureInfo.InvariantCulture);
-			ValueOfBaseUnitNumerator = vNumFlt;
-			ValueOfBaseUnitDenominator = vDniFlt;
+			ValueOfBaseUnitNumerator = float.Parse(valueOfBaseUnitNumerator, System.Globalization.CultureInfo.InvariantCulture);
+			ValueOfBaseUnitDenominator = float.Parse(valueOfBaseUnitDenominator, System.Globalization.CultureInfo.InvariantCulture);
 			Indivisible = !valueOfBaseUnitNumerator.Contains(".");
 			_setup = true;
 		}

@@ -90,7 +90,7 @@ public struct LevelPlayHistory : IEquatable<LevelPlayHistory>
 	private string Epoch2String(double epoch)
 	{
 		DateTime dtDateTime = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc);
-		dtDateTime = dtDateTime.AddSeconds((double)epoch);
+		dtDateTime = dtDateTime.AddSeconds(epoch);
 		return dtDateTime.ToLocalTime().ToString();
 	}
 
@@ -98,11 +98,9 @@ public struct LevelPlayHistory : IEquatable<LevelPlayHistory>
     {
 		get
         {
-			float f = time;
-			int minutes = Mathf.FloorToInt(f / 60F);
-			int seconds = Mathf.FloorToInt(f - minutes * 60);
-			string niceTime = string.Format("{0}:{1:D2}", minutes, seconds);
-			return niceTime;
+			int minutes = Mathf.FloorToInt(time / 60F);
+			int seconds = Mathf.FloorToInt(time - minutes * 60);
+			return string.Format("{0}:{1:D2}", minutes, seconds);
 		}
 
     }

@@ -22,12 +22,12 @@ public class TranslateExcelLoad {
     }
 
     public System.Collections.IEnumerator OpenData(string excelFile, string pswd = "") {
-        XlsxParser.DataTable.IFieldTypeConverter fieldTypeConverter_ = new FieldTypeConverter();
+        IFieldTypeConverter fieldTypeConverter = new FieldTypeConverter();
 
         XlsxParser.XlsxParser parser = new XlsxParser.XlsxParser(new XlsxParser.XlsxRequest[] {
             (pswd == "" ?
-                excelFile.SetFieldTypeConverter(fieldTypeConverter_):
-                excelFile.SetFieldTypeConverter(fieldTypeConverter_).SetPassword(pswd))
+                excelFile.SetFieldTypeConverter(fieldTypeConverter):
+                excelFile.SetFieldTypeConverter(fieldTypeConverter).SetPassword(pswd))
         });
 
         // SentRequest is set before yielding, so the state is already visible while the download
@@ -41,7 +41,7 @@ public class TranslateExcelLoad {
         }
 
         // The sheet must be named TranslationTable.
-        XlsxParser.DataTable.DataTable dataTable = parser.dataSet[Translate.NameOfTranslationTable];
+        DataTable dataTable = parser.dataSet[Translate.NameOfTranslationTable];
         SingletonPersistant<Translate>.Instance.LoadingTranslateDataExcel.XLSXState = XLSXLoading.State.ExcelParsedNowPopulating;
 
         // Each cell is trimmed before building the row. AddTaggedWord uses fromCache false, so
