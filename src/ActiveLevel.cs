@@ -98,7 +98,7 @@ public class ActiveLevel
 
     public bool AllAnswersFilled { get; private set; } = false;
 
-    public System.Int32 QuestionFailedAttemptPauses {
+    public int QuestionFailedAttemptPauses {
         get => _questionFailedAttemptPauses;
         set {
             if (SingletonPersistant<GameManager>.Instance.gameTimingSettings.PauseBetweenProblemAttempts) {
@@ -109,7 +109,7 @@ public class ActiveLevel
         }
     }
 
-    public System.Int32 CurrentQuestionPage {
+    public int CurrentQuestionPage {
         get => _currentQuestionPage;
         set {
             _currentQuestionPage = Mathf.Clamp(value, 1, _questionPageMax);
@@ -577,7 +577,7 @@ public class ActiveLevel
         }
     }
 
-    System.String PassFailResultsStr {
+    string PassFailResultsStr {
         get {
             float percentCorrect = CorrectAnswers / (float)questions.Count;
 

@@ -70,7 +70,7 @@ public abstract class ExcelLoadingBase : MonoBehaviour, IValidate
             }
         } else if (_realExcelResource != null) {
 
-            if(UnityEngine.Application.isEditor) {
+            if(Application.isEditor) {
                 Debug.Log($"Loading from local excel file, not the remote URI in {GetType().Name}.");
             } else if (!_alwaysUseURIForBuilds) {
                 Debug.Log($"Loading from local excel file, not the remote URI in {GetType().Name}.");
@@ -78,7 +78,7 @@ public abstract class ExcelLoadingBase : MonoBehaviour, IValidate
                 Debug.Log($"Loading from local excel file, not the remote URI in {GetType().Name}.");
             }
 
-            if (UnityEngine.Resources.Load(
+            if (Resources.Load(
                 _realExcelResource.name) == null) {
                 Debug.LogError($"The specified levelData excel file <{_realExcelResource.name}>"
                     + " isn't in on the root level of a resource folder.");
@@ -107,7 +107,7 @@ public abstract class ExcelLoadingBase : MonoBehaviour, IValidate
 
     public void InitExcelLoad()
     {
-		if (!UnityEngine.Application.isEditor
+		if (!Application.isEditor
                 && _alwaysUseURIForBuilds
                 && _loadExcelFrom != LoadExcelFrom.RemoteURI) {
 

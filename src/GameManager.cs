@@ -130,7 +130,7 @@ public class GameManager : SingletonPersistant<GameManager>
                     {
                         invalidPassCount++;
                         PassedLessonID_Valid = false;
-                        Debug.LogError($"LessonID <{Levels[levelIndex].LessonID.ToString()}> has non-existing PassedLessonID <{Levels[levelIndex].PassedLessonID}>.");
+                        Debug.LogError($"LessonID <{Levels[levelIndex].LessonID}> has non-existing PassedLessonID <{Levels[levelIndex].PassedLessonID}>.");
                     }
                 } else
                 {
@@ -146,7 +146,7 @@ public class GameManager : SingletonPersistant<GameManager>
                     {
                         invalidFailCount++;
                         FailedLessonID_Valid = false;
-                        Debug.LogError($"LessonID <{Levels[levelIndex].LessonID.ToString()}> has non-existing FailedLessonID <{Levels[levelIndex].FailedLessonID}>.");
+                        Debug.LogError($"LessonID <{Levels[levelIndex].LessonID}> has non-existing FailedLessonID <{Levels[levelIndex].FailedLessonID}>.");
                     }
                 } else
                 {

@@ -632,7 +632,7 @@ public class GuiAPI : SingletonSimple<GuiAPI>
 
             if (tmpTxt != null)
             {
-                tmpTxt.text = (txtToSet);
+                tmpTxt.text = txtToSet;
                 tmpTxt.font = iSet.fonts.ActiveFont;
             }
             else

@@ -77,9 +77,9 @@ public class LoadLevelMenuItemControl : MonoBehaviour, IValidate
         {
             if (Validate == false)
             {
-                return ("Something needs to be set in LoadLevelMenuItemControl prefab.");
+                return "Something needs to be set in LoadLevelMenuItemControl prefab.";
             }
-            return ("Everything is set!");
+            return "Everything is set!";
         }
     }
     #endregion

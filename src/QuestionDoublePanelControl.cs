@@ -45,9 +45,9 @@ public class QuestionDoublePanelControl : QuestionPanelBase
     {
         get
         {
-            bool valid = (!(OppText1 == null) && !(OppText2 == null) && !(InputA == null) && !(InputB == null)
-                && !(InputC == null) && !(InputD == null) && !(AnsTxtA == null) && !(AnsTxtB == null) 
-                && !(AnsTxtC == null) && !(AnsTxtD == null));
+            bool valid = (OppText1 != null && OppText2 != null && InputA != null && InputB != null
+                && InputC != null && InputD != null && AnsTxtA != null && AnsTxtB != null 
+                && AnsTxtC != null && AnsTxtD != null);
 
             _validationResults = valid ? "All references set." : "One or more references is missing from QuestionSinglePanel.";
 
@@ -59,7 +59,7 @@ public class QuestionDoublePanelControl : QuestionPanelBase
     {
         get
         {
-            return !(Question == null);
+            return Question != null;
         }
     }
 

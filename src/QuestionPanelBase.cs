@@ -310,9 +310,9 @@ public abstract class QuestionPanelBase : MonoBehaviour, IValidate
 
     protected virtual void SetFont()
     {
-        TMPro.TMP_FontAsset activeFont = SingletonPersistant<GameManager>.Instance.iSet.fonts.ActiveFont;
-        TMPro.TMP_Text[] childrenText = GetComponentsInChildren<TMPro.TMP_Text>(true);
-        foreach (TMPro.TMP_Text txt in childrenText)
+        TMP_FontAsset activeFont = SingletonPersistant<GameManager>.Instance.iSet.fonts.ActiveFont;
+        TMP_Text[] childrenText = GetComponentsInChildren<TMP_Text>(true);
+        foreach (TMP_Text txt in childrenText)
         {
             txt.font = activeFont;
         }

@@ -41,8 +41,8 @@ public class QuestionSinglePanelControl : QuestionPanelBase
     {
         get
         {
-            bool valid = (!(OppText == null) && !(InputA == null) && !(InputB == null) && !(InputC == null)
-                && !(AnsTxtA == null) && !(AnsTxtB == null) && !(AnsTxtC == null));
+            bool valid = (OppText != null && InputA != null && InputB != null && InputC != null
+                && AnsTxtA != null && AnsTxtB != null && AnsTxtC != null);
 
             _validationResults = valid ? "All references set." : "One or more references is missing from QuestionSinglePanel.";
 
@@ -54,7 +54,7 @@ public class QuestionSinglePanelControl : QuestionPanelBase
     {
         get
         {
-            return !(Question == null);
+            return Question != null;
         }
     }
 

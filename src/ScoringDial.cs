@@ -51,7 +51,7 @@ public class ScoringDial : MonoBehaviour
         HighColor = High;
 
         // A positive numerator over zero gives infinity, which clamps to 1; zero over zero scores 0.
-        float score = Mathf.Clamp(ValNumerator / (float)ValDenominator, 0f, 1f);
+        float score = Mathf.Clamp(ValNumerator / ValDenominator, 0f, 1f);
         if (float.IsNaN(score)) score = 0f;
 
         SetShowHide(true);

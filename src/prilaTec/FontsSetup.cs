@@ -24,7 +24,7 @@ namespace prilaTec
                 if(regularFont != null) {
                     return regularFont;
                 }
-                Debug.LogError(("RegularFont" + MissRefEnv));
+                Debug.LogError("RegularFont" + MissRefEnv);
                 return null;
             }
         }
@@ -33,7 +33,7 @@ namespace prilaTec
                 if(openDyslexicFont != null) {
                     return openDyslexicFont;
                 }
-                Debug.LogError(("OpenDyslexicFont" + MissRefEnv));
+                Debug.LogError("OpenDyslexicFont" + MissRefEnv);
                 return null;
             }
         }

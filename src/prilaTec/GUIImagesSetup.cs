@@ -48,7 +48,7 @@ namespace prilaTec
                 if(correctAnswerImage != null) {
                     return correctAnswerImage;
                 }
-                Debug.LogError(("CorrectAnsImage" + MissRefEnv));
+                Debug.LogError("CorrectAnsImage" + MissRefEnv);
                 return null;
             }
         }
@@ -57,7 +57,7 @@ namespace prilaTec
                 if(wrongAnswerImage != null) {
                     return wrongAnswerImage;
                 }
-                Debug.LogError(("WrongAnswerImage" + MissRefEnv));
+                Debug.LogError("WrongAnswerImage" + MissRefEnv);
                 return null;
             }
         }
@@ -66,7 +66,7 @@ namespace prilaTec
                 if(notAttemptedImage != null) {
                     return notAttemptedImage;
                 }
-                Debug.LogError(("NotAttemptedImage" + MissRefEnv));
+                Debug.LogError("NotAttemptedImage" + MissRefEnv);
                 return null;
             }
         }
@@ -75,7 +75,7 @@ namespace prilaTec
                 if(expandShowAllImage != null) {
                     return expandShowAllImage;
                 }
-                Debug.LogError(("ExpandShowImage" + MissRefEnv));
+                Debug.LogError("ExpandShowImage" + MissRefEnv);
                 return null;
             }
         }
@@ -85,7 +85,7 @@ namespace prilaTec
                 if(expandShowHistoryImage != null) {
                     return expandShowHistoryImage;
                 }
-                Debug.LogError(("ExpandShowImage" + MissRefEnv));
+                Debug.LogError("ExpandShowImage" + MissRefEnv);
                 return null;
             }
         }
@@ -94,7 +94,7 @@ namespace prilaTec
                 if(expandShowLevelsImage != null) {
                     return expandShowLevelsImage;
                 }
-                Debug.LogError(("ExpandShowLevelsImage" + MissRefEnv));
+                Debug.LogError("ExpandShowLevelsImage" + MissRefEnv);
                 return null;
             }
         }
@@ -103,7 +103,7 @@ namespace prilaTec
                 if(expandHideImage != null) {
                     return expandHideImage;
                 }
-                Debug.LogError(("ExpandHideImage" + MissRefEnv));
+                Debug.LogError("ExpandHideImage" + MissRefEnv);
                 return null;
             }
         }
@@ -112,7 +112,7 @@ namespace prilaTec
                 if(expandCantShowImage != null) {
                     return expandCantShowImage;
                 }
-                Debug.LogError(("ExpandCantShowImage" + MissRefEnv));
+                Debug.LogError("ExpandCantShowImage" + MissRefEnv);
                 return null;
             }
         }
@@ -121,7 +121,7 @@ namespace prilaTec
                 if(refreshLevelImage != null) {
                     return refreshLevelImage;
                 }
-                Debug.LogError(("RefreshLevelImage" + MissRefEnv));
+                Debug.LogError("RefreshLevelImage" + MissRefEnv);
                 return null;
             }
         }
@@ -130,7 +130,7 @@ namespace prilaTec
                 if(nextLevelImage != null) {
                     return nextLevelImage;
                 }
-                Debug.LogError(("NextLevelImage" + MissRefEnv));
+                Debug.LogError("NextLevelImage" + MissRefEnv);
                 return null;
             }
         }
@@ -139,7 +139,7 @@ namespace prilaTec
                 if(questionMarkFlippedImage != null) {
                     return questionMarkFlippedImage;
                 }
-                Debug.LogError(("QuestionMarkFlippedImage" + MissRefEnv));
+                Debug.LogError("QuestionMarkFlippedImage" + MissRefEnv);
                 return null;
             }
         }

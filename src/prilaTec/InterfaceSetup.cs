@@ -82,7 +82,7 @@ namespace prilaTec
                 if(canvasScaler != null) {
                     return canvasScaler;
                 }
-                Debug.LogError(("CanvasScaler" + MissRefEnv));
+                Debug.LogError("CanvasScaler" + MissRefEnv);
                 return null;
             }
         }

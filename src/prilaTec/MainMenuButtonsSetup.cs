@@ -30,7 +30,7 @@ namespace prilaTec
                 if(loadLevelButton != null) {
                     return loadLevelButton;
                 }
-                Debug.LogError(("LoadLevelButton" + MissRefEnv));
+                Debug.LogError("LoadLevelButton" + MissRefEnv);
                 return null;
             }
         }
@@ -38,7 +38,7 @@ namespace prilaTec
                 if(consoleDebugButton != null) {
                     return consoleDebugButton;
                 }
-                Debug.LogError(("ConsoleDebugButton" + MissRefEnv));
+                Debug.LogError("ConsoleDebugButton" + MissRefEnv);
                 return null;
             }
         }
@@ -47,7 +47,7 @@ namespace prilaTec
                 if(settingsButton != null) {
                     return settingsButton;
                 }
-                Debug.LogError(("SettingsButton" + MissRefEnv));
+                Debug.LogError("SettingsButton" + MissRefEnv);
                 return null;
             }
         }
@@ -56,7 +56,7 @@ namespace prilaTec
                 if(fullScreenButton != null) {
                     return fullScreenButton;
                 }
-                Debug.LogError(("FullScreenButton" + MissRefEnv));
+                Debug.LogError("FullScreenButton" + MissRefEnv);
                 return null;
             }
         }
@@ -64,7 +64,7 @@ namespace prilaTec
                 if(quitButton != null) {
                     return quitButton;
                 }
-                Debug.LogError(("QuitButton" + MissRefEnv));
+                Debug.LogError("QuitButton" + MissRefEnv);
                 return null;
             }
         }

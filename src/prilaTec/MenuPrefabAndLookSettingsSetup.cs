@@ -29,7 +29,7 @@ namespace prilaTec
                 if(blankMainMenuButtonPrefab != null) {
                     return blankMainMenuButtonPrefab;
                 }
-                Debug.LogError(("BlankMenuButtonPrefab" + MissRefEnv));
+                Debug.LogError("BlankMenuButtonPrefab" + MissRefEnv);
                 return null;
             }
         }
@@ -38,7 +38,7 @@ namespace prilaTec
                 if(blankLevelsMenuButtonPrefab != null) {
                     return blankLevelsMenuButtonPrefab;
                 }
-                Debug.LogError(("BlankLevelsMenuButtonPrefab" + MissRefEnv));
+                Debug.LogError("BlankLevelsMenuButtonPrefab" + MissRefEnv);
                 return null;
             }
         }
@@ -47,7 +47,7 @@ namespace prilaTec
                 if(blankLevelsPlayHistoryPrefab != null) {
                     return blankLevelsPlayHistoryPrefab;
                 }
-                Debug.LogError(("BlankLevelsPlayHistoryPrefab" + MissRefEnv));
+                Debug.LogError("BlankLevelsPlayHistoryPrefab" + MissRefEnv);
                 return null;
             }
         }

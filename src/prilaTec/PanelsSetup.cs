@@ -60,7 +60,7 @@ namespace prilaTec
                 if(questionPanel != null) {
                     return questionPanel;
                 }
-                Debug.LogError(("QuestionPanel" + MissRefEnv));
+                Debug.LogError("QuestionPanel" + MissRefEnv);
                 return null;
             } 
         }
@@ -69,7 +69,7 @@ namespace prilaTec
                 if(menuPanel != null) {
                     return menuPanel;
                 }
-                Debug.LogError(("MenuPanel" + MissRefEnv));
+                Debug.LogError("MenuPanel" + MissRefEnv);
                 return null;
             } 
         }
@@ -78,7 +78,7 @@ namespace prilaTec
                 if(levelPanel != null) {
                     return levelPanel;
                 }
-                Debug.LogError(("LevelPanel" + MissRefEnv));
+                Debug.LogError("LevelPanel" + MissRefEnv);
                 return null;
             } 
         }
@@ -87,7 +87,7 @@ namespace prilaTec
                 if(settingsPanel != null) {
                     return settingsPanel;
                 }
-                Debug.LogError(("Settings" + MissRefEnv));
+                Debug.LogError("Settings" + MissRefEnv);
                 return null;
             } 
         }
@@ -96,7 +96,7 @@ namespace prilaTec
                 if(graphPaper != null) {
                     return graphPaper;
                 }
-                Debug.LogError(("GraphPaper" + MissRefEnv));
+                Debug.LogError("GraphPaper" + MissRefEnv);
                 return null;
             } 
         }
@@ -105,7 +105,7 @@ namespace prilaTec
                 if(consolePanel != null) {
                     return consolePanel;
                 }
-                Debug.LogError(("ConsolePanel" + MissRefEnv));
+                Debug.LogError("ConsolePanel" + MissRefEnv);
                 return null;
             } 
         }
@@ -114,7 +114,7 @@ namespace prilaTec
                 if(questionPanelScroll != null) {
                     return questionPanelScroll;
                 }
-                Debug.LogError(("QuestionPanelScroll" + MissRefEnv));
+                Debug.LogError("QuestionPanelScroll" + MissRefEnv);
                 return null;
             } 
         }
@@ -123,7 +123,7 @@ namespace prilaTec
                 if(menuPanelScroll != null) {
                     return menuPanelScroll;
                 }
-                Debug.LogError(("MenuPanelScroll" + MissRefEnv));
+                Debug.LogError("MenuPanelScroll" + MissRefEnv);
                 return null;
             } 
         }
@@ -132,7 +132,7 @@ namespace prilaTec
                 if(levelPanelScroll != null) {
                     return levelPanelScroll;
                 }
-                Debug.LogError(("LevelPanelScroll" + MissRefEnv));
+                Debug.LogError("LevelPanelScroll" + MissRefEnv);
                 return null;
             } 
         }
@@ -141,7 +141,7 @@ namespace prilaTec
                 if(settingsPanelScroll != null) {
                     return settingsPanelScroll;
                 }
-                Debug.LogError(("SettingsPanelScroll" + MissRefEnv));
+                Debug.LogError("SettingsPanelScroll" + MissRefEnv);
                 return null;
             } 
         }

@@ -34,7 +34,7 @@ namespace prilaTec
                 if(questionSinglePrefab != null) {
                     return questionSinglePrefab;
                 }
-                Debug.LogError(("QuestionSinglePrefab" + MissRefEnv));
+                Debug.LogError("QuestionSinglePrefab" + MissRefEnv);
                 return null;
             }
         }
@@ -43,7 +43,7 @@ namespace prilaTec
                 if(questionDoublePrefab != null) {
                     return questionDoublePrefab;
                 }
-                Debug.LogError(("QuestionDoublePrefab" + MissRefEnv));
+                Debug.LogError("QuestionDoublePrefab" + MissRefEnv);
                 return null;
             }
         }
@@ -66,7 +66,7 @@ namespace prilaTec
                 if(qbPan != null) {
                     qbPan.SetQuestion(qb);
                 } else {
-                    Debug.LogError(("QuestionPanelBase was not found on qbPanelPrefab: " + qbPanelPrefab.name));
+                    Debug.LogError("QuestionPanelBase was not found on qbPanelPrefab: " + qbPanelPrefab.name);
                     return null;
                 }
 

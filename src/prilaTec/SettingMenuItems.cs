@@ -8,10 +8,10 @@ namespace prilaTec
     {
         #region GUI Fields
         [SerializeField] private DropDownMenuItemController languageDropdown = default;
-        [SerializeField] private UnityEngine.UI.Button showInstructionsButton = default;
+        [SerializeField] private Button showInstructionsButton = default;
 
         [SerializeField] private GameObject accessabilityTitle = default;
-        [SerializeField] private UnityEngine.UI.Button openDyslexicButton = default;
+        [SerializeField] private Button openDyslexicButton = default;
 
         [SerializeField] private DropDownMenuItemController screenScalingOption = default;
         [SerializeField] private GameObject screenScaleSlider = default;
@@ -33,16 +33,16 @@ namespace prilaTec
                 if(languageDropdown != null) {
                     return languageDropdown;
                 }
-                Debug.LogError(("LanguageDropdown" + MissRefEnv));
+                Debug.LogError("LanguageDropdown" + MissRefEnv);
                 return null;
             }
         }
 
-        public UnityEngine.UI.Button ShowInstructionsButton { get {
+        public Button ShowInstructionsButton { get {
                 if(showInstructionsButton != null) {
                     return showInstructionsButton;
                 }
-                Debug.LogError(("ShowInstructionsButton" + MissRefEnv));
+                Debug.LogError("ShowInstructionsButton" + MissRefEnv);
                 return null;
             }
         }
@@ -51,16 +51,16 @@ namespace prilaTec
                 if(accessabilityTitle != null) {
                     return accessabilityTitle;
                 }
-                Debug.LogError(("AccessabilityTitle" + MissRefEnv));
+                Debug.LogError("AccessabilityTitle" + MissRefEnv);
                 return null;
             }
         }
 
-        public UnityEngine.UI.Button OpenDyslexicButton { get {
+        public Button OpenDyslexicButton { get {
                 if(openDyslexicButton != null) {
                     return openDyslexicButton;
                 }
-                Debug.LogError(("OpenDyslexicButton" + MissRefEnv));
+                Debug.LogError("OpenDyslexicButton" + MissRefEnv);
                 return null;
             }
         }
@@ -69,7 +69,7 @@ namespace prilaTec
                 if(screenScalingOption != null) {
                     return screenScalingOption;
                 }
-                Debug.LogError(("ScreenScalingOption" + MissRefEnv));
+                Debug.LogError("ScreenScalingOption" + MissRefEnv);
                 return null;
             }
         }
@@ -78,7 +78,7 @@ namespace prilaTec
                 if(screenScaleSlider != null) {
                     return screenScaleSlider;
                 }
-                Debug.LogError(("ScreenScaleSlider" + MissRefEnv));
+                Debug.LogError("ScreenScaleSlider" + MissRefEnv);
                 return null;
             }
         }
