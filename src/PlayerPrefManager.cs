@@ -91,7 +91,7 @@ public static class PlayerPrefManager
         PlayerPrefs.DeleteKey(NameOpenDyslexic);
         PlayerPrefs.DeleteKey(NameScreenScaling);
         PlayerPrefs.DeleteKey(NameScreenScalingScale);
-        PlayerPrefs.DeleteKey("ActiveLanguage");
+        PlayerPrefs.DeleteKey(Translate.NameOfActiveLanguagePlayerPrefsKey);
 
         LoadAllPlayerPrefs();
         SingletonSimple<SettingsPanelController>.Instance.LoadAllPrefsFromSettings();
@@ -103,7 +103,7 @@ public static class PlayerPrefManager
     {
         _showInstructions = LoadIntPlayerPref(NameInstrutionsShowing, 1) == 1;
         _usingOpenDyslexic = LoadIntPlayerPref(NameOpenDyslexic, 0) == 1;
-        _scalingOption = (ScreenScalingOptions)LoadIntPlayerPref(NameScreenScaling, 1);
+        _scalingOption = (ScreenScalingOptions)LoadIntPlayerPref(NameScreenScaling, (int)ScreenScalingOptions.AutoScaled);
         _screenScale = LoadFloatPlayerPref(NameScreenScalingScale, 1f);
         _playHistory = LoadStringPlayerPref(NamePlayHistory, "");
     }
