@@ -193,9 +193,7 @@ public class GuiAPI : SingletonSimple<GuiAPI>
 
     public void SetScrollSensitivity()
     {
-        ScrollRect scroll = null;
-
-        scroll = iSet.panels.QuestionPanelScroll.GetComponent<ScrollRect>();
+        ScrollRect scroll = iSet.panels.QuestionPanelScroll.GetComponent<ScrollRect>();
         if (scroll != null)
         {
             scroll.scrollSensitivity = iSet.panels.prefabsAndLook.ScrollSensitivity;
@@ -652,7 +650,6 @@ public class GuiAPI : SingletonSimple<GuiAPI>
             {
                 img.color = iSet.panels.prefabsAndLook.defaultButtonColor;
             }
-            img = null;
         }
     }
 

@@ -47,7 +47,7 @@ public static class SavePlayHistory
 		string saveFile = Path.Combine(Application.persistentDataPath, PlayHistorySaveName);
 		File.WriteAllText(saveFile, saveData);
 		if (LogSaveLocation)
-			Debug.Log("Saved Data Location: " + string.Format("{0}", saveFile));
+			Debug.Log("Saved Data Location: " + saveFile);
 	}
 
 	static void DeleteDiskPlayHistory()
@@ -74,7 +74,7 @@ public static class SavePlayHistory
 
 			play_history_save_file = System.IO.File.ReadAllText(saveFile);
 			if (LogSaveLocation)
-				Debug.Log("Loaded Data Location: " + string.Format("{0}", saveFile));
+				Debug.Log("Loaded Data Location: " + saveFile);
         } else
         {
 			play_history_save_file = PlayerPrefManager.PlayHistory;
