@@ -30,17 +30,17 @@ namespace prilaTec
                 bool correctAnswer = CorrectAnswerImage != null;
                 bool wrongAnswer = WrongAnswerImage != null;
                 bool notAttempted = NotAttemptedImage != null;
-                bool ins = ExpandShowAllImage != null;
+                bool showAll = ExpandShowAllImage != null;
                 bool his = ExpandShowHistoryImage != null;
                 bool lev = ExpandShowLevelsImage != null;
                 bool exp = ExpandHideImage != null;
-                bool expp = ExpandCantShowImage != null;
+                bool cantShow = ExpandCantShowImage != null;
                 bool next = NextLevelImage != null;
                 bool refresh = RefreshLevelImage != null;
                 bool quesFLip = QuestionMarkFlippedImage != null;
                 bool ques = QuestionMarkImage != null;
                 return correctAnswer && wrongAnswer && notAttempted && 
-                    ins && his && lev && exp && expp && next && refresh && quesFLip && ques; 
+                    showAll && his && lev && exp && cantShow && next && refresh && quesFLip && ques; 
             }
         }
 
