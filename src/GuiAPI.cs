@@ -103,8 +103,8 @@ public class GuiAPI : SingletonSimple<GuiAPI>
 
         ClearLevelPanel();
 
-        LoadLevelMenuItemControl lastPracticeRegistered = null;
-        LoadLevelMenuItemControl lastLevelRegistered = null;
+        LoadLevelMenuItemControl lastTestRegistered = null;
+        LoadLevelMenuItemControl lastQuizRegistered = null;
 
         foreach (LevelData ld in gm.Levels)
         {
@@ -119,18 +119,18 @@ public class GuiAPI : SingletonSimple<GuiAPI>
             {
                 if (ld.levelType == LevelType.Test)
                 {
-                    lastPracticeRegistered = loadLevelIC;
-                    lastLevelRegistered = null;
+                    lastTestRegistered = loadLevelIC;
+                    lastQuizRegistered = null;
                 }
-                else //must be level
+                else //must be quiz
                 {
-                    loadLevelIC.RegisterParentShowHide(lastPracticeRegistered);
-                    lastLevelRegistered = loadLevelIC;
+                    loadLevelIC.RegisterParentShowHide(lastTestRegistered);
+                    lastQuizRegistered = loadLevelIC;
                 }
             }
-            else //must be practice
+            else //must be exercise
             {
-                loadLevelIC.RegisterParentShowHide(lastLevelRegistered == null ? lastPracticeRegistered : lastLevelRegistered);
+                loadLevelIC.RegisterParentShowHide(lastQuizRegistered == null ? lastTestRegistered : lastQuizRegistered);
             }
 
             if (loadLevelIC.LoadLevelButton != null)

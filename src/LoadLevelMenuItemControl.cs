@@ -241,7 +241,7 @@ public class LoadLevelMenuItemControl : MonoBehaviour, IValidate
 
     /// <summary>
     /// Tests and quizzes that were never attempted: Hide and ShowLevels. Attempted: Hide,
-    /// ShowHistory, ShowLevels, ShowHistoryAndLevels, then Hide. Story levels: Hide and
+    /// ShowHistory, ShowLevels, ShowHistoryAndLevels, then Hide. Exercises: Hide and
     /// ShowHistory.
     /// </summary>
     public void ToggleExpandOrHide()
@@ -282,7 +282,7 @@ public class LoadLevelMenuItemControl : MonoBehaviour, IValidate
             }
             else
             {
-                // A story level left in ShowHistoryAndLevels also goes back to Hide here.
+                // An exercise left in ShowHistoryAndLevels also goes back to Hide here.
                 levelStats.expanded = (levelStats.expanded == LevelExpand.ShowHistory ||
                     levelStats.expanded == LevelExpand.ShowHistoryAndLevels ) ? LevelExpand.Hide : LevelExpand.ShowHistory;
                 //swap between Hide and ShowHistory
@@ -302,7 +302,7 @@ public class LoadLevelMenuItemControl : MonoBehaviour, IValidate
 
     /// <summary>
     /// This must run before the other members are used, since it sets levelStats, lessonID and
-    /// flexbox. Every type other than Story counts as test or quiz.
+    /// flexbox. Every type other than Exercise counts as test or quiz.
     /// </summary>
     public void DoLookSetup(LevelData ld)
     {
@@ -414,7 +414,7 @@ public class LoadLevelMenuItemControl : MonoBehaviour, IValidate
         switch (levelStats.expanded)
         {
             case LevelExpand.Hide:
-                // A story level that was never attempted has no history, and story toggling never
+                // An exercise that was never attempted has no history, and exercise toggling never
                 // shows levels, so the button is disabled.
                 if (levelStats.levelAttempted == LevelAttempt.NotAttempted && !isTestOrQuiz)
                 {
@@ -458,7 +458,7 @@ public class LoadLevelMenuItemControl : MonoBehaviour, IValidate
                 }
                 else
                 {
-                    // Story toggling never shows levels, so the history icon is shown instead.
+                    // Exercise toggling never shows levels, so the history icon is shown instead.
                     ExpandedIcon.sprite = SingletonPersistant<GameManager>.Instance.iSet.guiImages.ExpandShowHistoryImage;
                     ExpandedIcon.color = Color.white;
                     ExpandButton.enabled = true;
