@@ -8,7 +8,7 @@ public class GuiAPI : SingletonSimple<GuiAPI>
 {
     private GameManager gm;
     private prilaTec.InterfaceSetup iSet;
-    private bool showAllInstructions = false;
+    private bool showAllHistory = false;
     private string _lastShownLevelInstructionsTag = "";
 
     public bool ShowInstructionsSessionPreference
@@ -523,24 +523,24 @@ public class GuiAPI : SingletonSimple<GuiAPI>
 
     public void HistoryButtonAction()
     {
-        showAllInstructions = !showAllInstructions;
-        Image imgAllInstructions = iSet.topBar.buttons.ShowAllHistoryButton.GetComponent<Image>();
-        if (imgAllInstructions != null)
+        showAllHistory = !showAllHistory;
+        Image imgAllHistory = iSet.topBar.buttons.ShowAllHistoryButton.GetComponent<Image>();
+        if (imgAllHistory != null)
         {
-            if (showAllInstructions)
+            if (showAllHistory)
             {
-                imgAllInstructions.sprite = iSet.guiImages.ExpandShowAllImage;
+                imgAllHistory.sprite = iSet.guiImages.ExpandShowAllImage;
             }
             else
             {
-                imgAllInstructions.sprite = iSet.guiImages.ExpandHideImage;
+                imgAllHistory.sprite = iSet.guiImages.ExpandHideImage;
             }
         }
 
-        foreach (string lvlname in SingletonPersistant<GameManager>.Instance.playHistory.MenuControllers.Keys)
+        foreach (string lessonID in SingletonPersistant<GameManager>.Instance.playHistory.MenuControllers.Keys)
         {
-            SingletonPersistant<GameManager>.Instance.playHistory.passedLevels[lvlname].expanded = (showAllInstructions ? LevelExpand.ShowHistoryAndLevels : LevelExpand.Hide);
-            SingletonPersistant<GameManager>.Instance.playHistory.MenuControllers[lvlname].DoActionExpandingOrHiding();
+            SingletonPersistant<GameManager>.Instance.playHistory.passedLevels[lessonID].expanded = (showAllHistory ? LevelExpand.ShowHistoryAndLevels : LevelExpand.Hide);
+            SingletonPersistant<GameManager>.Instance.playHistory.MenuControllers[lessonID].DoActionExpandingOrHiding();
         }
     }
 
