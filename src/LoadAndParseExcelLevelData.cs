@@ -29,7 +29,7 @@ public class LoadAndParseExcelLevelData
         SingletonPersistant<GameManager>.Instance.RefreshLoadedLevelsList();
         SingletonPersistant<GameManager>.Instance.LoadingLevelData.XLSXState = XLSXLoading.State.ParsedAndPopulated;
 
-        // Once XCLSX is loaded, we can get save history
+        // Once XLSX is loaded, we can get save history
         SingletonPersistant<GameManager>.Instance.StartCoroutine(LoadSavedGameDataInThreeFrame());
     }
 
