@@ -21,13 +21,13 @@ public sealed class TagTranslation : IEquatable<TagTranslation> {
     private string _spanish;
 
     //These should correlate to Translate.ActiveLanguage, or the layout and printing of these should change.
-    public static TagTranslation.SupportedLanguage GetSystemLanguage {
+    public static SupportedLanguage GetSystemLanguage {
         get {
             // Any system language not listed here falls back to English.
             switch (Application.systemLanguage) {
-                case SystemLanguage.English: return TagTranslation.SupportedLanguage.English;
-                case SystemLanguage.Spanish: return TagTranslation.SupportedLanguage.Spanish;
-                default:                     return TagTranslation.SupportedLanguage.English;
+                case SystemLanguage.English: return SupportedLanguage.English;
+                case SystemLanguage.Spanish: return SupportedLanguage.Spanish;
+                default:                     return SupportedLanguage.English;
             }
         }
     }

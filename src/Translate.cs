@@ -149,8 +149,8 @@ public sealed class Translate : SingletonPersistant<Translate> {
 
     private TagTranslation.SupportedLanguage GetSupportedLanguagePref() {
         // A saved choice wins over the system language.
-        if(UsePlayerPrefsForActiveLanguage && PlayerPrefs.HasKey(Translate.NameOfActiveLanguagePlayerPrefsKey)) {
-            return (TagTranslation.SupportedLanguage)PlayerPrefs.GetInt(Translate.NameOfActiveLanguagePlayerPrefsKey);
+        if(UsePlayerPrefsForActiveLanguage && PlayerPrefs.HasKey(NameOfActiveLanguagePlayerPrefsKey)) {
+            return (TagTranslation.SupportedLanguage)PlayerPrefs.GetInt(NameOfActiveLanguagePlayerPrefsKey);
         } else {
             return TagTranslation.GetSystemLanguage;
         }
@@ -260,7 +260,7 @@ public sealed class Translate : SingletonPersistant<Translate> {
                 return "TagMissing: " + cachedLowerTag;
             } else {
                 if (debugTranslate.MissingTags) {
-                    Debug.LogWarning(string.Format("Non-tag text ({0}) (all tags start with {1}).", tag, Translate.TagStartChar));
+                    Debug.LogWarning(string.Format("Non-tag text ({0}) (all tags start with {1}).", tag, TagStartChar));
                 }
                 return "NotATag: " + tag;
             }
@@ -278,7 +278,7 @@ public sealed class Translate : SingletonPersistant<Translate> {
         // a tag is translated.
         if(canBeATag != null) {
             if (canBeATag.Length > 0) {
-                if (canBeATag[0] == Translate.TagStartChar) {
+                if (canBeATag[0] == TagStartChar) {
                     return Tag(canBeATag);
                 } else {
                     return canBeATag;
